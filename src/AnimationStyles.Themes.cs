@@ -3,6 +3,8 @@ using Avalonia.Controls;
 using Avalonia.Markup.Xaml.XamlIl.Runtime;
 using Avalonia.Media;
 
+namespace CompiledAvaloniaXaml;
+
 public partial class AnimationStyles
 {
     /// <summary>

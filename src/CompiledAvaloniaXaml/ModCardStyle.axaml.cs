@@ -11,14 +11,13 @@ namespace CompiledAvaloniaXaml
     public partial class AnimationStyles
     {
         /// <summary>
-        /// Builds a fresh Styles and fills it through czq, not through PopulateModCardStyles;
-        /// CreateModCardStylesFromPopulator is the variant that goes through the populator shown
-        /// here.
+        /// Builds a fresh Styles and fills it through PopulateModCardStyles, as
+        /// CreateModCardStylesFromPopulator does.
         /// </summary>
         public static global::Avalonia.Styling.Styles CreateModCardStyles(global::System.IServiceProvider serviceProvider)
         {
             var styles = new Avalonia.Styling.Styles();
-            czq(serviceProvider, styles);
+            PopulateModCardStyles(serviceProvider, styles);
             return styles;
         }
 
