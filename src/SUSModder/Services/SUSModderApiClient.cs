@@ -28,7 +28,7 @@ public class SUSModderApiClient : IDisposable
     public async Task<List<ModConfiguration>> GetModsAsync()
     {
         var mods = await _http.GetFromJsonAsync<List<ModConfiguration>>("api/mods") ?? new();
-        var iconFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SUSModder", "Icons");
+        var iconFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "SUSModder", "Icons");
         Directory.CreateDirectory(iconFolder);
         foreach (var mod in mods)
         {

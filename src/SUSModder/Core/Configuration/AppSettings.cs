@@ -28,10 +28,10 @@ public class AppSettings
     public bool IsStatsEnabled { get; set; }
 
     public static string FilePath =>
-        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SUSModder", "settings.json");
+        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "SUSModder", "settings.json");
 
     public static string DefaultModsInstallPath =>
-        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SUSModder", "Mods");
+        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "SUSModder", "Mods");
 
     public static AppSettings Load()
     {

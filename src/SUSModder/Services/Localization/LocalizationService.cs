@@ -27,6 +27,6 @@ public class LocalizationService : INotifyPropertyChanged
         using var stream = AssetLoader.Open(new Uri($"avares://SUSModder/Localization/{language}.json"));
         _texts = JsonSerializer.Deserialize<Dictionary<string, string>>(stream) ?? new();
         CurrentLanguage = language;
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item"));
     }
 }
