@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
@@ -77,8 +79,12 @@ public abstract class AppTest : IDisposable
 
     protected static void PointApiAtClosedPort()
     {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var freePort = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
         var settings = AppSettings.Load();
-        settings.ApiBaseUrl = "http://127.0.0.1:9/";
+        settings.ApiBaseUrl = $"http://127.0.0.1:{freePort}/";
         settings.Save();
     }
 
