@@ -33,9 +33,4 @@ public static class ModInstaller
         await File.WriteAllTextAsync(Path.Combine(modFolder, VersionFileName), version);
         Console.WriteLine($"[Mods] Installed {modName} {version} into {modFolder}");
     }
-
-    /// <summary>
-    /// The folder of the mod's DLL add-ons.
-    /// </summary>
-    public static string PluginsFolder(string modFolder) => Path.Combine(modFolder, "BepInEx", "plugins");
 }

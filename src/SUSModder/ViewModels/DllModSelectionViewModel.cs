@@ -22,7 +22,7 @@ public partial class DllModSelectionViewModel : ObservableObject
 
     public DllModSelectionViewModel(string modFolder)
     {
-        _pluginsFolder = ModInstaller.PluginsFolder(modFolder);
+        _pluginsFolder = Path.Combine(modFolder, "BepInEx", "plugins");
         ApplyButtonText = _loc["DllManager.NoChanges"];
     }
 

@@ -18,15 +18,12 @@ public class LocalizationService : INotifyPropertyChanged
 
     public event PropertyChangedEventHandler? PropertyChanged;
 
-    public string CurrentLanguage { get; private set; } = "";
-
     public string this[string key] => _texts.TryGetValue(key, out var text) ? text : key;
 
     public void SetLanguage(string language)
     {
         using var stream = AssetLoader.Open(new Uri($"avares://SUSModder/Localization/{language}.json"));
         _texts = JsonSerializer.Deserialize<Dictionary<string, string>>(stream) ?? new();
-        CurrentLanguage = language;
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item"));
     }
 }
