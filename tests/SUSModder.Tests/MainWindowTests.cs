@@ -129,14 +129,26 @@ public class MainWindowTests : AppTest
     [AvaloniaFact]
     public async Task ServerDownGivesVersionErrorAndEmptyModList()
     {
+        var window = ShowMainWindow();
+        var vm = (MainWindowViewModel)window.DataContext!;
+        await WaitUntil(() => vm.Mods.Count == 3);
+        vm.SelectedMod = vm.Mods.Single(m => m.Name == "ExtraRoles");
         PointApiAtClosedPort();
-        var versions = new VersionSelectionViewModel("ExtraRoles", "-");
-        await versions.LoadVersionsAsync();
-        Assert.True(versions.HasError);
-        Assert.False(versions.IsLoading);
-        Assert.False(string.IsNullOrEmpty(versions.ErrorMessage));
 
-        var vm = (MainWindowViewModel)ShowMainWindow().DataContext!;
+        vm.ShowVersionsCommand.Execute(null);
+        var dialog = await WaitFor(() => window.OwnedWindows.OfType<VersionSelectionDialog>().SingleOrDefault());
+        var versions = (VersionSelectionViewModel)dialog.DataContext!;
+        await WaitUntil(() => versions.HasError && !versions.IsLoading);
+        Assert.Empty(versions.Versions);
+        dialog.UpdateLayout();
+        var message = dialog.GetVisualDescendants().OfType<TextBlock>().Single(t => t.Text == versions.ErrorMessage);
+        var errorBorder = message.FindAncestorOfType<Border>()!;
+        var hit = await WaitFor(() => dialog.InputHitTest(new Point(dialog.Bounds.Width / 2, dialog.Bounds.Height / 2)) as Visual);
+        Assert.Contains(errorBorder, hit.GetSelfAndVisualAncestors());
+        versions.CancelCommand.Execute(null);
+        await vm.ShowVersionsCommand.ExecutionTask!;
+
+        vm = (MainWindowViewModel)ShowMainWindow().DataContext!;
         await WaitUntil(() => vm.StatusMessage == "The server cannot be reached");
         Assert.Empty(vm.Mods);
     }
