@@ -93,13 +93,21 @@ public class SettingsTests : AppTest
         settings.SaveCommand.Execute(null);
         var saved = 0;
         settings.SettingsSaved += () => saved++;
+        var notAMod = Path.Combine(AppSettings.DefaultModsInstallPath, "Notes", "notes.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(notAMod)!);
+        File.WriteAllText(notAMod, "mine");
 
         settings.FactoryResetCommand.Execute(null);
 
         Assert.False(File.Exists(AppSettings.FilePath));
         Assert.False(Directory.Exists(Path.Combine(AppSettings.DefaultModsInstallPath, "ExtraRoles")));
+        Assert.True(File.Exists(notAMod));
         Assert.True(settings.IsSteamSelected);
         Assert.Equal(1, saved);
+
+        // A first start has no settings folder yet.
+        Directory.Delete(Path.GetDirectoryName(AppSettings.FilePath)!, true);
+        new AppSettingsViewModel(new Window()).FactoryResetCommand.Execute(null);
     }
 
     // J3: the settings window opens from the status bar, and its Close closes it.
@@ -110,10 +118,19 @@ public class SettingsTests : AppTest
         ((MainWindowViewModel)window.DataContext!).OpenSettingsWindowCommand.Execute(null);
         var settingsWindow = await WaitFor(() => window.OwnedWindows.OfType<AppSettingsWindow>().SingleOrDefault());
         Assert.Equal("Settings", settingsWindow.Title);
+        var settings = (AppSettingsViewModel)settingsWindow.DataContext!;
+        settings.SelectedLanguage = settings.AvailableLanguages.Single(l => l.Id == "pl");
+        settings.SaveCommand.Execute(null);
 
-        ((AppSettingsViewModel)settingsWindow.DataContext!).CloseCommand.Execute(null);
+        settings.CloseCommand.Execute(null);
 
         Assert.Empty(window.OwnedWindows);
+        // The overlay, made when the main window was, shows what the window saved, and its own save keeps it.
+        var overlay = (AppSettingsViewModel)SettingsOverlay(window).DataContext!;
+        Assert.Equal("pl", overlay.SelectedLanguage.Id);
+        overlay.IsTelemetryEnabled = true;
+        overlay.SaveCommand.Execute(null);
+        Assert.Equal("pl", AppSettings.Load().Language);
     }
 
     // J6: the console shows what the program wrote, one window at a time, and Instance is null once closed.

@@ -11,7 +11,7 @@ public class GreaterThanConverter : IValueConverter
 {
     public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
     {
-        return System.Convert.ToDouble(value, culture) > System.Convert.ToDouble(parameter ?? 0, culture);
+        return System.Convert.ToDouble(value, culture) > System.Convert.ToDouble(parameter ?? 0, CultureInfo.InvariantCulture);
     }
 
     public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)

@@ -9,6 +9,7 @@ using Avalonia.Platform.Storage;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using SUSModder.Core.Configuration;
+using SUSModder.Services;
 using SUSModder.Services.Localization;
 
 namespace SUSModder.ViewModels;
@@ -120,15 +121,18 @@ public partial class AppSettingsViewModel : ObservableObject
     private void ResetModsPath() => ModsInstallPath = AppSettings.DefaultModsInstallPath;
 
     /// <summary>
-    /// Removes the settings file and the mods install folder with everything in it, and shows the defaults.
+    /// Removes the settings file and every mod installed in the mods install folder, and shows the defaults.
     /// </summary>
     [RelayCommand]
     private void FactoryReset()
     {
         var modsPath = AppSettings.Load().ModsInstallPath;
-        File.Delete(AppSettings.FilePath);
-        if (Directory.Exists(modsPath)) Directory.Delete(modsPath, true);
-        Console.WriteLine($"[Settings] Factory reset: removed {AppSettings.FilePath} and {modsPath}");
+        if (File.Exists(AppSettings.FilePath)) File.Delete(AppSettings.FilePath);
+        foreach (var modFolder in Directory.Exists(modsPath) ? Directory.GetDirectories(modsPath) : [])
+        {
+            if (ModInstaller.InstalledVersion(modsPath, Path.GetFileName(modFolder)) != null) Directory.Delete(modFolder, true);
+        }
+        Console.WriteLine($"[Settings] Factory reset: removed {AppSettings.FilePath} and the mods installed in {modsPath}");
         Show(new AppSettings());
         SettingsSaved?.Invoke();
     }
@@ -136,7 +140,10 @@ public partial class AppSettingsViewModel : ObservableObject
     [RelayCommand]
     private void Close() => (_owner as Window)?.Close();
 
-    private void Show(AppSettings settings)
+    /// <summary>
+    /// Shows the given settings as the saved ones.
+    /// </summary>
+    public void Show(AppSettings settings)
     {
         _saved = settings;
         IsSteamSelected = settings.GameMode != "Epic";
