@@ -22,17 +22,17 @@ namespace CompiledAvaloniaXaml
         }
 
         /// <summary>
-        /// Appends to rootStyles rather than replacing it, so calling this twice on the same Styles
+        /// Appends to styles rather than replacing it, so calling this twice on the same Styles
         /// adds every style again, and adding a converter key that already exists in the dictionary
         /// may fail.
         /// </summary>
-        public static void PopulateModCardStyles(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles rootStyles)
+        public static void PopulateModCardStyles(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
-            // Assumes rootStyles.Resources is a ResourceDictionary; the cast throws
+            // Assumes styles.Resources is a ResourceDictionary; the cast throws
             // InvalidCastException otherwise. The converters are registered deferred, so each is
             // built only when first looked up by key, and the keys must match the names bindings
             // use.
-            var resources = (Avalonia.Controls.ResourceDictionary)rootStyles.Resources;
+            var resources = (Avalonia.Controls.ResourceDictionary)styles.Resources;
 
             // StringToBitmapConverter
             resources.AddDeferred("StringToBitmapConverter", provider => XamlClosure_1.Build_1(provider));
@@ -43,7 +43,6 @@ namespace CompiledAvaloniaXaml
             // Order of Add calls matters: for equal specificity the later style wins, so the
             // :selected and :pointerover card styles must stay after the base mod-card style to
             // override its border brush and 1px thickness.
-            var styles = rootStyles;
 
             // ModCard
             styles.Add(new Avalonia.Styling.Style(selector => selector.OfType<Avalonia.Controls.Border>().Class("mod-card"))
@@ -151,10 +150,8 @@ namespace CompiledAvaloniaXaml
         /// supplied elsewhere; a DynamicResource that never resolves leaves the foreground at its
         /// default instead of throwing.
         /// </summary>
-        public static void PopulateMenuButtonStyles(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles rootStyles)
+        public static void PopulateMenuButtonStyles(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
-            var styles = rootStyles;
-
             // MenuButton
             styles.Add(new Avalonia.Styling.Style(selector => selector.OfType<Avalonia.Controls.Button>().Class("menu-button"))
             {

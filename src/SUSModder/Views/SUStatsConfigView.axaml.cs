@@ -17,7 +17,7 @@ public partial class SUStatsConfigView : UserControl
     private void CloseButton_Click(object? sender, RoutedEventArgs e)
     {
         // Null when the view is not hosted in a MainWindow; the click then does nothing.
-        var mainWindow = this.FindLogicalAncestorOfType<MainWindow>() as MainWindow;
+        var mainWindow = this.FindLogicalAncestorOfType<MainWindow>();
         if (mainWindow?.DataContext is MainWindowViewModel mainVm)
         {
             mainVm.IsSUStatsConfigVisible = false;
