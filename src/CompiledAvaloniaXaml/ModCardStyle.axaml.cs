@@ -35,10 +35,10 @@ namespace CompiledAvaloniaXaml
             var resources = (Avalonia.Controls.ResourceDictionary)styles.Resources;
 
             // StringToBitmapConverter
-            resources.AddDeferred("StringToBitmapConverter", provider => XamlClosure_1.Build_1(provider));
+            resources.AddDeferred("StringToBitmapConverter", provider => ModCardConverters.BuildStringToBitmapConverter(provider));
 
             // InstallStatusToOpacityConverter
-            resources.AddDeferred("InstallStatusToOpacityConverter", provider => XamlClosure_1.Build_2(provider));
+            resources.AddDeferred("InstallStatusToOpacityConverter", provider => ModCardConverters.BuildInstallStatusToOpacityConverter(provider));
 
             // Order of Add calls matters: for equal specificity the later style wins, so the
             // :selected and :pointerover card styles must stay after the base mod-card style to
