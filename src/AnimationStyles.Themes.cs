@@ -59,33 +59,33 @@ public partial class AnimationStyles
         // its top (alpha) byte is under 0xFF.
         rootInstance.Add("StatusBarSectionHoverColor", Color.FromUInt32(553648127U));
         // Brushes are stored as factories and only created the first time the key is looked up,
-        // not while the theme loads. The builder number must stay paired with its key; swapping
-        // two numbers swaps the brushes those keys return.
-        rootInstance.AddDeferred("PrimaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_1, context));
-        rootInstance.AddDeferred("SecondaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_2, context));
-        rootInstance.AddDeferred("TertiaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_3, context));
-        rootInstance.AddDeferred("MenuBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_4, context));
-        rootInstance.AddDeferred("CardBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_5, context));
-        rootInstance.AddDeferred("BorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_6, context));
-        rootInstance.AddDeferred("TextPrimaryBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_7, context));
-        rootInstance.AddDeferred("TextSecondaryBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_8, context));
-        rootInstance.AddDeferred("AccentBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_9, context));
-        rootInstance.AddDeferred("DangerBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_10, context));
-        rootInstance.AddDeferred("SuccessBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_11, context));
-        rootInstance.AddDeferred("WindowBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_12, context));
-        rootInstance.AddDeferred("PaneBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_13, context));
-        rootInstance.AddDeferred("ModCardBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_14, context));
-        rootInstance.AddDeferred("ModCardBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_15, context));
-        rootInstance.AddDeferred("GridSplitterBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_16, context));
-        rootInstance.AddDeferred("ListBoxSelectionBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_17, context));
-        rootInstance.AddDeferred("InstallPathBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_18, context));
+        // not while the theme loads. Each builder must stay paired with its key; swapping
+        // two builders swaps the brushes those keys return.
+        rootInstance.AddDeferred("PrimaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildPrimaryBackgroundBrush, context));
+        rootInstance.AddDeferred("SecondaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildSecondaryBackgroundBrush, context));
+        rootInstance.AddDeferred("TertiaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildTertiaryBackgroundBrush, context));
+        rootInstance.AddDeferred("MenuBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildMenuBackgroundBrush, context));
+        rootInstance.AddDeferred("CardBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildCardBackgroundBrush, context));
+        rootInstance.AddDeferred("BorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildBorderBrush, context));
+        rootInstance.AddDeferred("TextPrimaryBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildTextPrimaryBrush, context));
+        rootInstance.AddDeferred("TextSecondaryBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildTextSecondaryBrush, context));
+        rootInstance.AddDeferred("AccentBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildAccentBrush, context));
+        rootInstance.AddDeferred("DangerBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildDangerBrush, context));
+        rootInstance.AddDeferred("SuccessBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildSuccessBrush, context));
+        rootInstance.AddDeferred("WindowBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildWindowBackgroundBrush, context));
+        rootInstance.AddDeferred("PaneBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildPaneBackgroundBrush, context));
+        rootInstance.AddDeferred("ModCardBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildModCardBackgroundBrush, context));
+        rootInstance.AddDeferred("ModCardBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildModCardBorderBrush, context));
+        rootInstance.AddDeferred("GridSplitterBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildGridSplitterBrush, context));
+        rootInstance.AddDeferred("ListBoxSelectionBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildListBoxSelectionBrush, context));
+        rootInstance.AddDeferred("InstallPathBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildInstallPathBorderBrush, context));
         // HeartsBackgroundBrush has no matching colour key. That is why there are 23 brushes but
         // only 22 colours.
-        rootInstance.AddDeferred("HeartsBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_19, context));
-        rootInstance.AddDeferred("DllButtonBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_20, context));
-        rootInstance.AddDeferred("StatusBarBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_21, context));
-        rootInstance.AddDeferred("StatusBarBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_22, context));
-        rootInstance.AddDeferred("StatusBarSectionHoverBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.Build_23, context));
+        rootInstance.AddDeferred("HeartsBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildHeartsBackgroundBrush, context));
+        rootInstance.AddDeferred("DllButtonBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildDllButtonBrush, context));
+        rootInstance.AddDeferred("StatusBarBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildStatusBarBackgroundBrush, context));
+        rootInstance.AddDeferred("StatusBarBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildStatusBarBorderBrush, context));
+        rootInstance.AddDeferred("StatusBarSectionHoverBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(DarkThemeBrushClosure.BuildStatusBarSectionHoverBrush, context));
         // Matches the PushParent above. Completing the name scope afterwards finishes the load
         // once all entries are in.
         context.PopParent();
@@ -140,31 +140,31 @@ public partial class AnimationStyles
         rootInstance.Add("StatusBarBackgroundColor", Color.FromUInt32(4294967295U));
         rootInstance.Add("StatusBarBorderColor", Color.FromUInt32(4292797158U));
         rootInstance.Add("StatusBarSectionHoverColor", Color.FromUInt32(4294507002U));
-        // The key-to-builder pairing must stay aligned, as in the dark scheme. The same number in
+        // The key-to-builder pairing must stay aligned, as in the dark scheme. The same builder in
         // LightThemeBrushClosure and DarkThemeBrushClosure backs the same key.
-        rootInstance.AddDeferred("PrimaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_1, context));
-        rootInstance.AddDeferred("SecondaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_2, context));
-        rootInstance.AddDeferred("TertiaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_3, context));
-        rootInstance.AddDeferred("MenuBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_4, context));
-        rootInstance.AddDeferred("CardBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_5, context));
-        rootInstance.AddDeferred("BorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_6, context));
-        rootInstance.AddDeferred("TextPrimaryBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_7, context));
-        rootInstance.AddDeferred("TextSecondaryBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_8, context));
-        rootInstance.AddDeferred("AccentBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_9, context));
-        rootInstance.AddDeferred("DangerBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_10, context));
-        rootInstance.AddDeferred("SuccessBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_11, context));
-        rootInstance.AddDeferred("WindowBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_12, context));
-        rootInstance.AddDeferred("PaneBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_13, context));
-        rootInstance.AddDeferred("ModCardBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_14, context));
-        rootInstance.AddDeferred("ModCardBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_15, context));
-        rootInstance.AddDeferred("GridSplitterBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_16, context));
-        rootInstance.AddDeferred("ListBoxSelectionBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_17, context));
-        rootInstance.AddDeferred("InstallPathBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_18, context));
-        rootInstance.AddDeferred("HeartsBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_19, context));
-        rootInstance.AddDeferred("DllButtonBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_20, context));
-        rootInstance.AddDeferred("StatusBarBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_21, context));
-        rootInstance.AddDeferred("StatusBarBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_22, context));
-        rootInstance.AddDeferred("StatusBarSectionHoverBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.Build_23, context));
+        rootInstance.AddDeferred("PrimaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildPrimaryBackgroundBrush, context));
+        rootInstance.AddDeferred("SecondaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildSecondaryBackgroundBrush, context));
+        rootInstance.AddDeferred("TertiaryBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildTertiaryBackgroundBrush, context));
+        rootInstance.AddDeferred("MenuBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildMenuBackgroundBrush, context));
+        rootInstance.AddDeferred("CardBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildCardBackgroundBrush, context));
+        rootInstance.AddDeferred("BorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildBorderBrush, context));
+        rootInstance.AddDeferred("TextPrimaryBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildTextPrimaryBrush, context));
+        rootInstance.AddDeferred("TextSecondaryBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildTextSecondaryBrush, context));
+        rootInstance.AddDeferred("AccentBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildAccentBrush, context));
+        rootInstance.AddDeferred("DangerBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildDangerBrush, context));
+        rootInstance.AddDeferred("SuccessBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildSuccessBrush, context));
+        rootInstance.AddDeferred("WindowBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildWindowBackgroundBrush, context));
+        rootInstance.AddDeferred("PaneBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildPaneBackgroundBrush, context));
+        rootInstance.AddDeferred("ModCardBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildModCardBackgroundBrush, context));
+        rootInstance.AddDeferred("ModCardBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildModCardBorderBrush, context));
+        rootInstance.AddDeferred("GridSplitterBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildGridSplitterBrush, context));
+        rootInstance.AddDeferred("ListBoxSelectionBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildListBoxSelectionBrush, context));
+        rootInstance.AddDeferred("InstallPathBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildInstallPathBorderBrush, context));
+        rootInstance.AddDeferred("HeartsBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildHeartsBackgroundBrush, context));
+        rootInstance.AddDeferred("DllButtonBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildDllButtonBrush, context));
+        rootInstance.AddDeferred("StatusBarBackgroundBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildStatusBarBackgroundBrush, context));
+        rootInstance.AddDeferred("StatusBarBorderBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildStatusBarBorderBrush, context));
+        rootInstance.AddDeferred("StatusBarSectionHoverBrush", XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<object>(LightThemeBrushClosure.BuildStatusBarSectionHoverBrush, context));
         context.PopParent();
         context.AvaloniaNameScope.Complete();
     }

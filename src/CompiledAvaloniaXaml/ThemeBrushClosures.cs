@@ -27,31 +27,31 @@ public sealed class LightThemeHolder
 /// </summary>
 public class DarkThemeBrushClosure
 {
-    public static object Build_1(IServiceProvider sp) => Brush(sp, "PrimaryBackgroundColor");
-    public static object Build_2(IServiceProvider sp) => Brush(sp, "SecondaryBackgroundColor");
-    public static object Build_3(IServiceProvider sp) => Brush(sp, "TertiaryBackgroundColor");
-    public static object Build_4(IServiceProvider sp) => Brush(sp, "MenuBackgroundColor");
-    public static object Build_5(IServiceProvider sp) => Brush(sp, "CardBackgroundColor");
-    public static object Build_6(IServiceProvider sp) => Brush(sp, "BorderColor");
-    public static object Build_7(IServiceProvider sp) => Brush(sp, "TextPrimaryColor");
-    public static object Build_8(IServiceProvider sp) => Brush(sp, "TextSecondaryColor");
-    public static object Build_9(IServiceProvider sp) => Brush(sp, "AccentColor");
-    public static object Build_10(IServiceProvider sp) => Brush(sp, "DangerColor");
-    public static object Build_11(IServiceProvider sp) => Brush(sp, "SuccessColor");
-    public static object Build_12(IServiceProvider sp) => Brush(sp, "WindowBackgroundColor");
-    public static object Build_13(IServiceProvider sp) => Brush(sp, "PaneBackgroundColor");
-    public static object Build_14(IServiceProvider sp) => Brush(sp, "ModCardBackgroundColor");
-    public static object Build_15(IServiceProvider sp) => Brush(sp, "ModCardBorderColor");
-    public static object Build_16(IServiceProvider sp) => Brush(sp, "GridSplitterColor");
-    public static object Build_17(IServiceProvider sp) => Brush(sp, "ListBoxSelectionColor");
-    public static object Build_18(IServiceProvider sp) => Brush(sp, "InstallPathBorderColor");
+    public static object BuildPrimaryBackgroundBrush(IServiceProvider sp) => Brush(sp, "PrimaryBackgroundColor");
+    public static object BuildSecondaryBackgroundBrush(IServiceProvider sp) => Brush(sp, "SecondaryBackgroundColor");
+    public static object BuildTertiaryBackgroundBrush(IServiceProvider sp) => Brush(sp, "TertiaryBackgroundColor");
+    public static object BuildMenuBackgroundBrush(IServiceProvider sp) => Brush(sp, "MenuBackgroundColor");
+    public static object BuildCardBackgroundBrush(IServiceProvider sp) => Brush(sp, "CardBackgroundColor");
+    public static object BuildBorderBrush(IServiceProvider sp) => Brush(sp, "BorderColor");
+    public static object BuildTextPrimaryBrush(IServiceProvider sp) => Brush(sp, "TextPrimaryColor");
+    public static object BuildTextSecondaryBrush(IServiceProvider sp) => Brush(sp, "TextSecondaryColor");
+    public static object BuildAccentBrush(IServiceProvider sp) => Brush(sp, "AccentColor");
+    public static object BuildDangerBrush(IServiceProvider sp) => Brush(sp, "DangerColor");
+    public static object BuildSuccessBrush(IServiceProvider sp) => Brush(sp, "SuccessColor");
+    public static object BuildWindowBackgroundBrush(IServiceProvider sp) => Brush(sp, "WindowBackgroundColor");
+    public static object BuildPaneBackgroundBrush(IServiceProvider sp) => Brush(sp, "PaneBackgroundColor");
+    public static object BuildModCardBackgroundBrush(IServiceProvider sp) => Brush(sp, "ModCardBackgroundColor");
+    public static object BuildModCardBorderBrush(IServiceProvider sp) => Brush(sp, "ModCardBorderColor");
+    public static object BuildGridSplitterBrush(IServiceProvider sp) => Brush(sp, "GridSplitterColor");
+    public static object BuildListBoxSelectionBrush(IServiceProvider sp) => Brush(sp, "ListBoxSelectionColor");
+    public static object BuildInstallPathBorderBrush(IServiceProvider sp) => Brush(sp, "InstallPathBorderColor");
 
     // HeartsBackgroundBrush has no colour key and nothing reads it.
-    public static object Build_19(IServiceProvider sp) => new SolidColorBrush();
-    public static object Build_20(IServiceProvider sp) => Brush(sp, "DllButtonColor");
-    public static object Build_21(IServiceProvider sp) => Brush(sp, "StatusBarBackgroundColor");
-    public static object Build_22(IServiceProvider sp) => Brush(sp, "StatusBarBorderColor");
-    public static object Build_23(IServiceProvider sp) => Brush(sp, "StatusBarSectionHoverColor");
+    public static object BuildHeartsBackgroundBrush(IServiceProvider sp) => new SolidColorBrush();
+    public static object BuildDllButtonBrush(IServiceProvider sp) => Brush(sp, "DllButtonColor");
+    public static object BuildStatusBarBackgroundBrush(IServiceProvider sp) => Brush(sp, "StatusBarBackgroundColor");
+    public static object BuildStatusBarBorderBrush(IServiceProvider sp) => Brush(sp, "StatusBarBorderColor");
+    public static object BuildStatusBarSectionHoverBrush(IServiceProvider sp) => Brush(sp, "StatusBarSectionHoverColor");
 
     private static SolidColorBrush Brush(IServiceProvider sp, string colorKey) =>
         new((Color)new StaticResourceExtension(colorKey).ProvideValue(sp)!);
