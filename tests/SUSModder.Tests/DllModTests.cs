@@ -31,7 +31,7 @@ public class DllModTests : AppTest
 
     private static ModConfiguration AddOn(DllModSelectionViewModel vm, string name) => vm.AvailableMods.Single(a => a.Name == name);
 
-    // J11: tick one, untick an installed one, apply.
+    // Tick one, untick an installed one, apply.
     [AvaloniaFact]
     public async Task ApplyInstallsTickedAndRemovesUntickedAddOns()
     {

@@ -19,7 +19,7 @@ public class MainWindowTests : AppTest
     private static List<Border> ModCards(Window window) =>
         window.GetVisualDescendants().OfType<Border>().Where(b => b.Classes.Contains("mod-card")).ToList();
 
-    // J1: the main window with the colour schemes, the mod-card style and the three overlays.
+    // The main window with the colour schemes, the mod-card style and the three overlays.
     [AvaloniaFact]
     public async Task MainWindowStartsWithThemesStylesAndOverlays()
     {
@@ -45,7 +45,7 @@ public class MainWindowTests : AppTest
         Assert.True(window.GetVisualDescendants().OfType<SUStatsConfigView>().Single().IsEffectivelyVisible);
     }
 
-    // J9: the stand-in's mods as cards, the installed one not dimmed.
+    // The stand-in's mods as cards, the installed one not dimmed.
     [AvaloniaFact]
     public async Task ModListShowsServerModsAndDimsTheOnesNotInstalled()
     {
@@ -62,7 +62,7 @@ public class MainWindowTests : AppTest
         Assert.True(File.Exists(((MainWindowViewModel)window.DataContext!).Mods[0].Icon));
     }
 
-    // J10: a chosen version is installed and recorded, and the dialog shows it next time.
+    // A chosen version is installed and recorded, and the dialog shows it next time.
     [AvaloniaFact]
     public async Task ChosenVersionIsInstalledAndShownAsCurrent()
     {
@@ -153,7 +153,7 @@ public class MainWindowTests : AppTest
         Assert.Empty(vm.Mods);
     }
 
-    // J7: no newer version opens NoUpdateDialog with the current version; a newer one is named in the status bar.
+    // No newer version opens NoUpdateDialog with the current version; a newer one is named in the status bar.
     [AvaloniaFact]
     public async Task CheckForUpdatesShowsDialogOrNamesTheNewerVersion()
     {
@@ -195,7 +195,7 @@ public class MainWindowTests : AppTest
         Assert.False(MainWindowViewModel.IsNewerVersion("2.3.2", "2.3.3-beta"));
     }
 
-    // J8: the About panel shows the app version.
+    // The About panel shows the app version.
     [AvaloniaFact]
     public void AboutPanelShowsTheAppVersion()
     {

@@ -10,7 +10,7 @@ namespace SUSModder.Tests;
 
 public class SUStatsTests : AppTest
 {
-    // J12: a known password authenticates and shows the server's name.
+    // A known password authenticates and shows the server's name.
     [AvaloniaFact]
     public async Task KnownPasswordAuthenticatesWithTheServerName()
     {
@@ -27,7 +27,7 @@ public class SUStatsTests : AppTest
         Assert.Equal("Password accepted", stats.PasswordStatusMessage);
     }
 
-    // J13: the window opens from the status bar with its own view model, and Close closes it.
+    // The SUStats window opens from the status bar with its own view model, and Close closes it.
     [AvaloniaFact]
     public async Task SUStatsWindowOpensFromStatusBarAndCloses()
     {

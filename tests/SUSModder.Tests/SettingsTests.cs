@@ -17,7 +17,7 @@ public class SettingsTests : AppTest
         return window.GetVisualDescendants().OfType<AppSettingsView>().Single();
     }
 
-    // J2: a changed value is saved to the file and read back by a new view model.
+    // A changed value is saved to the file and read back by a new view model.
     [AvaloniaFact]
     public void SavedSettingsAreWrittenAndReadBack()
     {
@@ -64,7 +64,7 @@ public class SettingsTests : AppTest
         Assert.Equal(["beta"], announced);
     }
 
-    // J4: saving Polish turns the open screens' texts Polish.
+    // Saving Polish turns the open screens' texts Polish.
     [AvaloniaFact]
     public async Task SavingPolishTranslatesOpenScreens()
     {
@@ -80,7 +80,7 @@ public class SettingsTests : AppTest
         Assert.Equal("pl", AppSettings.Load().Language);
     }
 
-    // J5: factory reset removes the settings file and the installed mods, and shows the defaults.
+    // Factory reset removes the settings file and the installed mods, and shows the defaults.
     [AvaloniaFact]
     public async Task FactoryResetRemovesSettingsAndInstalledMods()
     {
@@ -110,7 +110,7 @@ public class SettingsTests : AppTest
         new AppSettingsViewModel(new Window()).FactoryResetCommand.Execute(null);
     }
 
-    // J3: the settings window opens from the status bar, and its Close closes it.
+    // The settings window opens from the status bar, and its Close closes it.
     [AvaloniaFact]
     public async Task SettingsWindowOpensFromStatusBarAndCloses()
     {
@@ -133,7 +133,7 @@ public class SettingsTests : AppTest
         Assert.Equal("pl", AppSettings.Load().Language);
     }
 
-    // J6: the console shows what the program wrote, one window at a time, and Instance is null once closed.
+    // The console shows what the program wrote, one window at a time, and Instance is null once closed.
     [AvaloniaFact]
     public async Task ConsoleShowsTheSessionLogOnce()
     {
