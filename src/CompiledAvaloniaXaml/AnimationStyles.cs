@@ -37,7 +37,7 @@ namespace CompiledAvaloniaXaml
             {
                 Setters =
                 {
-                    new Setter(Border.BackgroundProperty, new ImmutableSolidColorBrush(0x00FFFFFFu)),
+                    new Setter(Border.BackgroundProperty, new ImmutableSolidColorBrush(Colors.Transparent)),
                     new Setter(Decorator.PaddingProperty, new Thickness(10d, 5d, 10d, 5d)),
                     new Setter(Border.CornerRadiusProperty, new CornerRadius(6d)),
                     new Setter(Animatable.TransitionsProperty, new Transitions

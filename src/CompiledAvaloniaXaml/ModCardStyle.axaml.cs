@@ -93,7 +93,7 @@ namespace CompiledAvaloniaXaml
                 {
                     new Avalonia.Styling.Setter(Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty, new Avalonia.Thickness(0)),
                     new Avalonia.Styling.Setter(Avalonia.Layout.Layoutable.MarginProperty, new Avalonia.Thickness(0)),
-                    new Avalonia.Styling.Setter(Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty, new Avalonia.Media.Immutable.ImmutableSolidColorBrush(0x00FFFFFFu))
+                    new Avalonia.Styling.Setter(Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty, new Avalonia.Media.Immutable.ImmutableSolidColorBrush(Colors.Transparent))
                 }
             });
 
@@ -105,7 +105,7 @@ namespace CompiledAvaloniaXaml
             {
                 Setters =
                 {
-                    new Avalonia.Styling.Setter(Avalonia.Controls.Presenters.ContentPresenter.BackgroundProperty, new Avalonia.Media.Immutable.ImmutableSolidColorBrush(0x00FFFFFFu))
+                    new Avalonia.Styling.Setter(Avalonia.Controls.Presenters.ContentPresenter.BackgroundProperty, new Avalonia.Media.Immutable.ImmutableSolidColorBrush(Colors.Transparent))
                 }
             });
 
@@ -159,7 +159,7 @@ namespace CompiledAvaloniaXaml
                 {
                     new Avalonia.Styling.Setter(Avalonia.Controls.Button.HorizontalContentAlignmentProperty, Avalonia.Layout.HorizontalAlignment.Left),
                     new Avalonia.Styling.Setter(Avalonia.Controls.Button.PaddingProperty, new Avalonia.Thickness(0, 10, 0, 10)),
-                    new Avalonia.Styling.Setter(Avalonia.Controls.Button.BackgroundProperty, new Avalonia.Media.Immutable.ImmutableSolidColorBrush(0x00FFFFFFu)),
+                    new Avalonia.Styling.Setter(Avalonia.Controls.Button.BackgroundProperty, new Avalonia.Media.Immutable.ImmutableSolidColorBrush(Colors.Transparent)),
                     new Avalonia.Styling.Setter(Avalonia.Controls.Button.ForegroundProperty, new DynamicResourceExtension("TextPrimaryBrush")),
                     new Avalonia.Styling.Setter(Avalonia.Controls.Button.MarginProperty, new Avalonia.Thickness(0, 0, 0, 5))
                 }
@@ -171,7 +171,7 @@ namespace CompiledAvaloniaXaml
                 Setters =
                 {
                     new Avalonia.Styling.Setter(Avalonia.Controls.Button.PaddingProperty, new Avalonia.Thickness(5, 0, 5, 0)),
-                    new Avalonia.Styling.Setter(Avalonia.Controls.Button.BackgroundProperty, new Avalonia.Media.Immutable.ImmutableSolidColorBrush(0x00FFFFFFu)),
+                    new Avalonia.Styling.Setter(Avalonia.Controls.Button.BackgroundProperty, new Avalonia.Media.Immutable.ImmutableSolidColorBrush(Colors.Transparent)),
                     new Avalonia.Styling.Setter(Avalonia.Controls.Button.BorderThicknessProperty, new Avalonia.Thickness(0, 0, 0, 0)),
                     new Avalonia.Styling.Setter(Avalonia.Controls.Button.ForegroundProperty, new DynamicResourceExtension("TextPrimaryBrush"))
                 }
